@@ -169,7 +169,7 @@ namespace BrivaRo.Crafting
 		/// </summary>
 		private void _CheckForDuplicates() {
 			for(int t1 = 0; t1 < m_RecipeBook.Count; t1++) {
-				for(int t2 = 1; t2 < m_RecipeBook.Count; t2++) {
+				for(int t2 = 0; t2 < m_RecipeBook.Count; t2++) {
 					if(t1 == t2)
 						continue;
 

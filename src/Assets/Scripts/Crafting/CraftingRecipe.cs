@@ -66,7 +66,7 @@ namespace BrivaRo.Crafting
 					if(lTestIngredients[t1].Type != Ingredients[t1].Type || (lCheckQuantity && lTestIngredients[t1].Quantity < Ingredients[t1].Quantity)) {
 						return -1;
 					}
-					lMultipleMax = Mathf.Min(lMultipleMax, Mathf.FloorToInt(lTestIngredients[t1].Quantity / Ingredients[t1].Quantity));
+					lMultipleMax = Mathf.Min(lMultipleMax, lCheckQuantity ? Mathf.FloorToInt(lTestIngredients[t1].Quantity / Ingredients[t1].Quantity) : 1);
 				}
 				if(lMultipleMax <= 0) {
 					throw new System.Exception("Error: Recipe marked as matching but minimum multiple calculated at <= 0, this should never be < 1");
@@ -101,7 +101,7 @@ namespace BrivaRo.Crafting
 						if(lRecipeQuantityList[t1].Quantity <= 0) {
 							throw new Exception(string.Format("Did not expect recipe: {0} to have quantity:{2} for ingredient: {1}", Identifier, lCraftableType.Identifier, lRecipeQuantityList[t1]));
 						}
-						int lMultiple = lIngredientQuantityList[t1].Quantity / lRecipeQuantityList[t1].Quantity;
+						int lMultiple = lCheckQuantity ? lIngredientQuantityList[t1].Quantity / lRecipeQuantityList[t1].Quantity : 1;
 						if(lMultiple == 0) {
 							return -1;
 						}
