@@ -21,9 +21,6 @@ namespace UnityEngine.Serialization
 	public class FormerlySerializedAsAttribute : Attribute
 	{
 		public FormerlySerializedAsAttribute(string lOldName) {
-			OldName = lOldName;
 		}
-
-		public string OldName { get; private set; }
 	}
 }
