@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
-using BrivaRo.Crafting;
 
 namespace BrivaRo.Crafting.Example
 {

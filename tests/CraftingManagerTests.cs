@@ -46,10 +46,12 @@ namespace BrivaRo.Crafting.Tests
 			CraftingRecipe lAxe = _AxeRecipe(0);
 			lPlank.Ingredients[0].Hidden = true;
 			lAxe.Ingredients[0].Hidden = true;
+			lAxe.Rewards[0].Hidden = true;
 			CraftingManager lManager = _AwakeManager(_Book(lPlank, lAxe));
 			PlayerPrefs.SetInt(lManager.GetPreviouslyCraftedPrefsKey(lAxe), 1);
 			lManager.Init(new PlayerPrefsAdaptor(), delegate() { return m_Now; });
 			Assert.False(lAxe.Ingredients[0].Hidden);
+			Assert.False(lAxe.Rewards[0].Hidden);
 			Assert.True(lPlank.Ingredients[0].Hidden);
 			Assert.True(lManager.HasCraftedRecipe("Axe"));
 		}

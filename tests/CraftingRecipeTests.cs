@@ -82,13 +82,5 @@ namespace BrivaRo.Crafting.Tests
 			Assert.False(_Recipe("NullType", false, _Instances(m_Wood, 1, null, 1)).IsValid());
 			Assert.False(_Recipe("Zero", false, _Instances(m_Wood, 0)).IsValid());
 		}
-
-		[Fact]
-		public void Unhide_ShowsIngredientsAndRewards() {
-			CraftingRecipe lRecipe = _Recipe("Hidden", false, new CraftableInstance[] { new CraftableInstance(m_Wood, 1, true) }, new CraftableInstance(m_Plank, 1, true));
-			lRecipe.Unhide();
-			Assert.False(lRecipe.Ingredients[0].Hidden);
-			Assert.False(lRecipe.Rewards[0].Hidden);
-		}
 	}
 }
