@@ -10,7 +10,7 @@ namespace BrivaRo.Crafting
 		/// </summary>
 		public const string PREFS_PREFIX = "Crafting_"; 
 		/// <summary>
-		/// Xey for pending list in playerprefs
+		/// Key for pending list in playerprefs
 		/// </summary>
 		public const string PENDING_KEY = PREFS_PREFIX + "PendingCraftables";
 		[SerializeField]
@@ -533,7 +533,7 @@ namespace BrivaRo.Crafting
 		/// <returns>The pending list.</returns>
 		private List<PendingCraftable> _GetPendingList()
 		{
-			List<PendingCraftable> lPendigList = new List<PendingCraftable>();
+			List<PendingCraftable> lPendingList = new List<PendingCraftable>();
 			string lJsonPending = m_PlayerPrefs.GetString(PENDING_KEY, "");
 			if(!string.IsNullOrEmpty(lJsonPending)) {
 				List< object> lObjList = MiniJSON.Json.Deserialize(lJsonPending) as List<object>;
@@ -541,18 +541,18 @@ namespace BrivaRo.Crafting
 					for(int t1 = 0; t1 < lObjList.Count; t1++) {
 						PendingCraftable lDeserialized = PendingCraftable.Deserialize(lObjList[t1]);
 						if(lDeserialized != null) {
-							lPendigList.Add(lDeserialized);
+							lPendingList.Add(lDeserialized);
 						}
 					}
 				}
 			}
 			// re-sort in case anything reloaded in a different order.
-			lPendigList.Sort(delegate(PendingCraftable a, PendingCraftable b) {
+			lPendingList.Sort(delegate(PendingCraftable a, PendingCraftable b) {
 				// earliest times come first
 				return a.CompletesTimeStamp.CompareTo(b.CompletesTimeStamp);
 			});
-			Debug.Log(string.Format("{0} PendingCraftables loaded into list.", lPendigList.Count));
-			return lPendigList;
+			Debug.Log(string.Format("{0} PendingCraftables loaded into list.", lPendingList.Count));
+			return lPendingList;
 		}
 		/// <summary>
 		/// All craftables in the recipe book

@@ -35,8 +35,8 @@ namespace BrivaRo.Crafting
 				List<object> lIngredientList = lDict["Ingredients"] as List<object>;
 				lInst.Ingredients = new List<PendingCraftableInstance>();
 				for(int t1 = 0; t1 < lIngredientList.Count; t1++) {
-					PendingCraftableInstance lIngredent = PendingCraftableInstance.Deserialize(lIngredientList[t1]);
-					lInst.Ingredients.Add(lIngredent);
+					PendingCraftableInstance lIngredient = PendingCraftableInstance.Deserialize(lIngredientList[t1]);
+					lInst.Ingredients.Add(lIngredient);
 				}
 			} else {
 				lInst.Ingredients = null;
